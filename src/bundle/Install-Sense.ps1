@@ -1,0 +1,1 @@
+Placeholder: stands in for the bundled file Install-Sense.ps1.
