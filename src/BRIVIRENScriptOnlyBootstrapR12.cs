@@ -29,7 +29,7 @@ internal static class BRIVIRENScriptOnlyBootstrapR12 {
         // and this literal together.
         if (Hashes.Count != 19 || names.Length != 19) throw new InvalidDataException("Lista de recursos divergente.");
         foreach (string name in names) {
-            if (!name.StartsWith("BRIVIREN.", StringComparison.Ordinal) || !Hashes.ContainsKey(name.Substring(4))) throw new InvalidDataException("Recurso desconhecido.");
+            if (!name.StartsWith("BRIVIREN.", StringComparison.Ordinal) || !Hashes.ContainsKey(name.Substring(9))) throw new InvalidDataException("Recurso desconhecido.");
         }
         foreach (KeyValuePair<string, string> kv in Hashes) {
             using (Stream s = asm.GetManifestResourceStream("BRIVIREN." + kv.Key)) {

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Security.Cryptography;
 using Xunit;
 
 // Runs the program's own Main by reflection, with stdout and stderr captured. The tests share
@@ -28,6 +30,29 @@ public class BootstrapTests {
         Assert.Equal(1, Run(out string stdout, out string stderr, "--self-test"));
         Assert.StartsWith("BUNDLE_INVALID", stderr);
         Assert.Equal("", stdout);
+    }
+
+    // Only here is the table pinned to the embedded placeholders, to reach the verified outcome.
+    [Fact]
+    public void SelfTestVerifiesBundleMatchingTableAndRejectsShortTable() {
+        var table = (Dictionary<string, string>)Program.GetField("Hashes", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        var saved = new Dictionary<string, string>(table);
+        try {
+            foreach (string key in saved.Keys) {
+                using (Stream s = Program.Assembly.GetManifestResourceStream("BRIVIREN." + key))
+                using (SHA256 sha = SHA256.Create())
+                    table[key] = BitConverter.ToString(sha.ComputeHash(s)).Replace("-", "").ToLowerInvariant();
+            }
+            Assert.Equal(0, Run(out string stdout, out string stderr, "--self-test"));
+            Assert.Equal("BUNDLE_VERIFIED 19 resources" + Environment.NewLine, stdout);
+
+            table.Remove("manifest.json");
+            Assert.Equal(1, Run(out stdout, out stderr, "--self-test"));
+            Assert.StartsWith("BUNDLE_INVALID", stderr);
+        } finally {
+            table.Clear();
+            foreach (var kv in saved) table.Add(kv.Key, kv.Value);
+        }
     }
 
     [Fact]
